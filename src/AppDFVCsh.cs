@@ -10,6 +10,12 @@ internal static class NativeMethods
 {
     [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
     public static extern int fclose(IntPtr stream);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern IntPtr fopen(string filename, string mode);
+
+    [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+    public static extern int fputc(int c, IntPtr stream);
 }
 
 /// <summary>
@@ -121,6 +127,38 @@ public class AppDFVh  : IDisposable
 
             GC.KeepAlive(this);
 
+        }
+
+        public void OpenPort(string name)
+        {
+            hSerialPort1.PortName = name;
+            hSerialPort1.Open();
+            bPortInit = true;
+            pFileToWrite = NativeMethods.fopen(PathToWrite, "wb");
+        }
+
+        /// <summary>
+        /// Runs on the serial port's thread: records the byte as it came and collects lines.
+        /// </summary>
+        public void ByteFromSerial(byte b)
+        {
+            if (pFileToWrite != IntPtr.Zero)
+            {
+                NativeMethods.fputc(b, pFileToWrite);
+            }
+            if ((b == 0x0D) || (b == 0x0A))
+            {
+                // An empty line is not published: OnTick1 takes an empty LineMonitor1 as no data.
+                if (!String.IsNullOrEmpty(LineMonitor))
+                {
+                    LineMonitor1 = LineMonitor;
+                }
+                LineMonitor = "";
+            }
+            else
+            {
+                LineMonitor += (char)b;
+            }
         }
 
         public void Run()
