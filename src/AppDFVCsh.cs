@@ -137,9 +137,7 @@ public class AppDFVh  : IDisposable
             pFileToWrite = NativeMethods.fopen(PathToWrite, "wb");
         }
 
-        /// <summary>
-        /// Runs on the serial port's thread: records the byte as it came and collects lines.
-        /// </summary>
+        // Runs on the serial port's thread.
         public void ByteFromSerial(byte b)
         {
             if (pFileToWrite != IntPtr.Zero)
@@ -148,7 +146,7 @@ public class AppDFVh  : IDisposable
             }
             if ((b == 0x0D) || (b == 0x0A))
             {
-                // An empty line is not published: OnTick1 takes an empty LineMonitor1 as no data.
+                // OnTick1 takes an empty LineMonitor1 as no data.
                 if (!String.IsNullOrEmpty(LineMonitor))
                 {
                     LineMonitor1 = LineMonitor;

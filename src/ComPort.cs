@@ -60,6 +60,43 @@ namespace DFV_History
 
     }
 
+    /// <summary>
+    /// Mono declares DataReceived but never raises it, so there a background thread polls the open
+    /// port and calls DataReceivedHandler1 itself; on .NET the event does it.
+    /// </summary>
+    public new void Open()
+    {
+        base.Open();
+        if (Type.GetType("Mono.Runtime") != null)
+        {
+            Thread t = new Thread(() =>
+            {
+                try
+                {
+                    while (IsOpen)
+                    {
+                        if (BytesToRead > 0)
+                        {
+                            DataReceivedHandler1(this, null);
+                        }
+                        else
+                        {
+                            Thread.Sleep(10);
+                        }
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                catch (System.IO.IOException)
+                {
+                }
+            });
+            t.IsBackground = true;
+            t.Start();
+        }
+    }
+
     public void Test1()
     {
         byte[] bytArr = new byte[12] {

@@ -1,6 +1,5 @@
 using System;
 using System.IO.Ports;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -65,20 +64,8 @@ namespace DFV_History
             hAppDFVh1.OnTick1();
         }
 
-        private IContainer components = null;
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent()
         {
-            components = new Container();
             statusStrip1 = new StatusStrip();
             toolStripProgressBar1 = new ToolStripProgressBar();
             toolStripStatusLabel1 = new ToolStripStatusLabel();
@@ -93,7 +80,7 @@ namespace DFV_History
             tabPage3 = new TabPage();
             textBoxFname1 = new TextBox();
             buttonClose4 = new Button();
-            timer1 = new Timer(components);
+            timer1 = new Timer();
             statusStrip1.Items.AddRange(new ToolStripItem[] {
             toolStripProgressBar1,
             toolStripStatusLabel1});

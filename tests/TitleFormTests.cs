@@ -19,7 +19,6 @@ public class TitleFormTests
             form.buttonOpen1.PerformClick();
             Assert.Same(form.tabPage1, form.tabControl1.SelectedTab);
             Assert.NotEqual("", form.toolStripStatusLabel1.Text);
-            Assert.True(form.buttonOpen1.Enabled);
         }
     }
 

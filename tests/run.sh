@@ -1,7 +1,7 @@
 #!/bin/bash
-# Builds the program and the tests, then runs the tests under mono on a virtual display.
 set -e
 cd "$(dirname "$0")/.."
 dotnet build tests
+gcc -shared -fPIC -o stubs/ptyshim.so stubs/ptyshim.c -ldl
 runner="$(dotnet nuget locals global-packages --list | sed 's/^[^/]*//')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/DFV_History.Tests.dll
+xvfb-run -a env LD_PRELOAD=$PWD/stubs/ptyshim.so mono "$runner" tests/bin/Debug/net48/DFV_History.Tests.dll
