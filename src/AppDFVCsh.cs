@@ -66,11 +66,9 @@ public class AppDFVh  : IDisposable
         }
     private void ot() 
     {
-            bool bf = true;
-
             // The port is only closed when it was marked open, and the flag is cleared first so a
             // second call skips it.
-            if (bPortInit == bf)
+            if (bPortInit)
             {
                 bPortInit = false;
                 hSerialPort1.Close();
@@ -98,13 +96,11 @@ public class AppDFVh  : IDisposable
 
         public void CloseAll()
         {
-            bool bf = true;
-
             // Clearing the stopping request keeps OnTick1 from showing the stopped page again
             // after everything is closed.
             bStopping = false;
 
-            if (bPortInit == bf)
+            if (bPortInit)
             {
                 bPortInit = false;
 
@@ -173,14 +169,9 @@ public class AppDFVh  : IDisposable
     public void OnTick1()
     {
 
-        int tk;
-        bool bTrue = true;
-
-
-            tk = tick + 1;
-            tick = tk;
+            tick = tick + 1;
             // The bar cycles from 0 to ProgressMax - 1; with ProgressMax 10, tick 23 shows 3.
-            hTitleForm1.toolStripProgressBar1.Value = tk % ProgressMax;
+            hTitleForm1.toolStripProgressBar1.Value = tick % ProgressMax;
 
             // Every 30th tick decides whether data arrived since the last check, then clears
             // isData to start the next window.
@@ -215,7 +206,7 @@ public class AppDFVh  : IDisposable
                 hTitleForm1.textBoxRun1.Text = LineMonitor1;
                 isData = true;
             }
-            else  if((bStopping == bTrue) && (isStopped==bTrue))
+            else  if(bStopping && isStopped)
             {
 
                 hTitleForm1.tabControl1.SelectedTab = hTitleForm1.tabPage3;
