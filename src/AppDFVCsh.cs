@@ -64,7 +64,7 @@ public class AppDFVh  : IDisposable
         hSerialPort1 = new ComPort(this);
 
         }
-    private void ot() 
+    private void ClosePortAndFile() 
     {
             // The port is only closed when it was marked open, and the flag is cleared first so a
             // second call skips it.
@@ -219,11 +219,11 @@ public class AppDFVh  : IDisposable
 
 
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean bOn)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
     {
-        if (bOn)
+        if (disposing)
         {
-            ot();
+            ClosePortAndFile();
         }
 
     }

@@ -31,8 +31,8 @@ namespace DFV_History
 
         public ComPort(AppDFVh hAppDFVh0)
         {
-            bool bTrue;
-            bTrue = false;
+            bool bConstructed;
+            bConstructed = false;
             try
             {
                 hAppDFVh1 = hAppDFVh0;
@@ -41,20 +41,20 @@ namespace DFV_History
 
                 DataReceived +=
                         new SerialDataReceivedEventHandler(DataReceivedHandler1);
-                bTrue = true;
+                bConstructed = true;
 
             }
             finally
             {
                 // If setup throws, the partly built port is disposed before the exception leaves
                 // the constructor.
-                if (! bTrue)
+                if (! bConstructed)
                 {
                     base.Dispose(true);
                 }
             }
         }
-        private void ou()
+        private void DisposeManaged()
     {
 
 
@@ -144,13 +144,13 @@ namespace DFV_History
 
     }
     [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean bOn)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
-            if (bOn)
+            if (disposing)
             {
                 try
                 {
-                    ou();
+                    DisposeManaged();
                 }
                 finally
                 {
