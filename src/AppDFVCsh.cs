@@ -89,9 +89,6 @@ public class AppDFVh  : IDisposable
 
             }
 
-
-            GC.KeepAlive(this);
-
         }
 
         public void CloseAll()
@@ -119,9 +116,6 @@ public class AppDFVh  : IDisposable
 
                     }
                 }
-
-
-            GC.KeepAlive(this);
 
         }
 
@@ -206,7 +200,7 @@ public class AppDFVh  : IDisposable
                 hTitleForm1.textBoxRun1.Text = LineMonitor1;
                 isData = true;
             }
-            else  if(bStopping && isStopped)
+            else if (bStopping && isStopped)
             {
 
                 hTitleForm1.tabControl1.SelectedTab = hTitleForm1.tabPage3;
@@ -219,7 +213,7 @@ public class AppDFVh  : IDisposable
 
 
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
+        protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using System.Runtime.InteropServices;
-using System.Runtime.ExceptionServices;
 using System.IO.Ports;
 
 namespace DFV_History
@@ -31,8 +30,7 @@ namespace DFV_History
 
         public ComPort(AppDFVh hAppDFVh0)
         {
-            bool bConstructed;
-            bConstructed = false;
+            bool bConstructed = false;
             try
             {
                 hAppDFVh1 = hAppDFVh0;
@@ -143,8 +141,7 @@ namespace DFV_History
         } while (j < i);
 
     }
-    [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
